@@ -47,9 +47,9 @@ public class cWaveManager : MonoBehaviour {
 		if(spawnenable){
 			
 			// increase number of enemy
-			if(WaveNum < NumEenemyWave.Length){
-				// Indexed by WaveNum, which starts at 1, so element 0 is never read.
-				NumEnemyInWaveMax = NumEenemyWave[WaveNum];
+			if(WaveNum <= NumEenemyWave.Length){
+				// Wave N reads element N-1; past the last element the last count stays.
+				NumEnemyInWaveMax = NumEenemyWave[WaveNum-1];
 			}
 			
 			bool spawnnow = false;
@@ -90,8 +90,8 @@ public class cWaveManager : MonoBehaviour {
 	IEnumerator  NextWave (){
 		spawnenable = false;
 		WaveNum+=1;
-		if(WaveNum < NumEenemyWave.Length){
-				NumEnemyInWaveMax = NumEenemyWave[WaveNum];
+		if(WaveNum <= NumEenemyWave.Length){
+				NumEnemyInWaveMax = NumEenemyWave[WaveNum-1];
 			}
 		
 		for(int i=0;i<spawner.Length;i++){
@@ -112,5 +112,6 @@ public class cWaveManager : MonoBehaviour {
 		yield return new WaitForSeconds(TimeBeforeStartWave);
 		
 		menuPanel.GetComponent<TweenPosition>().PlayForward();
+		spawnenable = true;
 	}
 }

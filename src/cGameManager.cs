@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class cGameManager : MonoBehaviour {
+
+	public int Score;
+	
+	public void AddScore(int score){
+		Score += score;
+	}
+}
