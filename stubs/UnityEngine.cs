@@ -13,7 +13,7 @@ namespace UnityEngine {
 		// Takes an object and its children out of the scene: a prefab.
 		public static void Prefab(GameObject g) { all.Remove(g); foreach (Transform c in g.transform) Prefab(c.gameObject); }
 		internal static void Kill(Object o, float t) => kills.Add((o, Time.time + t));
-		static List<T> Live<T>() => all.ToList().SelectMany(g => g.comps).OfType<T>().ToList();
+		internal static List<T> Live<T>() => all.ToList().SelectMany(g => g.comps).OfType<T>().ToList();
 		public static void Frame(float dt) {
 			Time.time += dt;
 			GUI.drawn.Clear();
@@ -33,7 +33,7 @@ namespace UnityEngine {
 		public static implicit operator bool(Object o) => o != null && !o.gone;
 		internal virtual void Gone() => gone = true;
 		public static void Destroy(Object o, float t = 0) => Engine.Kill(o, t);
-		public static Object FindObjectOfType(System.Type t) => Engine.all.SelectMany(g => g.comps).FirstOrDefault(t.IsInstanceOfType);
+		public static Object FindObjectOfType(System.Type t) => Engine.Live<Component>().FirstOrDefault(t.IsInstanceOfType);
 		// Copies the object with its components and children; references to its parts point at the copy's.
 		public static Object Instantiate(Object o, Vector3 p, Quaternion r) {
 			var m = new Dictionary<Object, Object>();
