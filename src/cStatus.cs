@@ -41,6 +41,10 @@ public class cStatus : MonoBehaviour {
 		// Regen ticks about once a second, and a negative Hpregen drains health.
 		if(Time.time > timetemp+1)
 		{
+			// A drain that takes the last health kills, once.
+			if(Hp > 0 && Hp+Hpregen <= 0){
+				Dead();
+			}
 			Hp+=Hpregen;
 			timetemp = Time.time;
 		}

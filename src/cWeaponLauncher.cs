@@ -98,14 +98,16 @@ public class cWeaponLauncher : MonoBehaviour {
 						}
 					}
 				}
-				// A held target stays locked outside the aim cone; only leaving distanceLock range
-				// or a shot releases it.
+				// A held target stays locked outside the aim cone; only leaving distanceLock range,
+				// its loss or a shot releases it.
 				if(target){
 					locked = true;
 					float distance = Vector3.Distance(transform.position,target.transform.position);
 					if(distance > distanceLock){
 						Unlock();	
 					}
+				}else if(locked){
+					Unlock();
 				}
 			}
 		}

@@ -22,6 +22,9 @@ public class Jobs {
 		status.Hpregen = -5;
 		Run(1);
 		Assert.Equal(145, status.Hp);
+		status.Hp = 4;
+		Run(1);
+		Assert.False(g.Player);
 	}
 
 	[Fact]
