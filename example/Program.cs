@@ -83,8 +83,9 @@ public class Game {
 	}
 
 	public void Frame(float dt) {
+		var bodies = GameObject.FindGameObjectsWithTag("Enemy").Append(Player).ToArray();
 		foreach (var m in GameObject.FindGameObjectsWithTag("Missile")) {
-			var hit = GameObject.FindGameObjectsWithTag("Enemy").Append(Player).FirstOrDefault(b => Vector3.Distance(b.transform.position, m.transform.position) < 3);
+			var hit = bodies.FirstOrDefault(b => Vector3.Distance(b.transform.position, m.transform.position) < 3);
 			if (hit) m.SendMessage("OnCollisionEnter", new Collision { gameObject = hit });
 		}
 		if (Time.time >= FireAt) {
