@@ -35,7 +35,7 @@ public class cWaveManager : MonoBehaviour {
 		WaveNum =1;
 		spawner = new cSpawner[SpawnerList.Length];
 		for(int i =0; i<SpawnerList.Length;i++){
-			spawner[i] = SpawnerList[i].gameObject.GetComponent<cSpawner>();	
+			spawner[i] = SpawnerList[i].GetComponent<cSpawner>();	
 		}
 		
 		GoogleADMob = GameObject.Find("GoogleADMob").GetComponent<GoogleMobileADScript>();
@@ -56,7 +56,7 @@ public class cWaveManager : MonoBehaviour {
 			
 			// check current enemy on the map
 			
-			GameObject[] tags = GameObject.FindGameObjectsWithTag("Enemy") as GameObject[];
+			GameObject[] tags = GameObject.FindGameObjectsWithTag("Enemy");
 			// The wave ends once its quota has spawned and no Enemy-tagged object remains;
 			// NextWave turns spawnenable off at once so only one coroutine starts.
 			if(NumEenemy >= NumEnemyInWaveMax && tags.Length <= 0){

@@ -115,7 +115,7 @@ public class cWeaponLauncher : MonoBehaviour {
 	
 	void  DrawTargetLockon (Texture2D locktexture,Transform aimtarget,bool locked){
 		if(locktexture && Camera.main){
-			Vector3 pos = Camera.main.gameObject.camera.WorldToScreenPoint(aimtarget.transform.position);
+			Vector3 pos = Camera.main.WorldToScreenPoint(aimtarget.transform.position);
 			float distance = Vector3.Distance(transform.position,aimtarget.transform.position);
 			// GUI y runs downward, opposite to screen space; the texture is centred on the target.
 			GUI.DrawTexture(new Rect(pos.x-locktexture.width/2,Screen.height -pos.y - locktexture.height/2,locktexture.width,locktexture.height),locktexture);
@@ -174,7 +174,7 @@ public class cWeaponLauncher : MonoBehaviour {
 			animation.Play("Idle",PlayMode.StopAll);		
 			animation.Play("Shoot",PlayMode.StopAll);
 			
-			Camera.main.gameObject.transform.parent.gameObject.GetComponent<cMouseLooking>().Stun(5f);
+			Camera.main.transform.parent.GetComponent<cMouseLooking>().Stun(5f);
 		
 			AmmoIn = 0;
 			nextFireTime = Time.time;

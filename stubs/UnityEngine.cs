@@ -75,7 +75,6 @@ namespace UnityEngine {
 			foreach (var c in comps) c.gone = true;
 			foreach (Transform c in transform) c.gameObject.Gone();
 		}
-		public GameObject gameObject => this;
 		public T GetComponent<T>() where T : Component => comps.OfType<T>().FirstOrDefault();
 		public T AddComponent<T>() where T : Component, new() => Add(new T());
 		public Rigidbody rigidbody => GetComponent<Rigidbody>();
