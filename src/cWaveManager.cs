@@ -56,10 +56,10 @@ public class cWaveManager : MonoBehaviour {
 			
 			// check current enemy on the map
 			
-			GameObject[] tags = GameObject.FindGameObjectsWithTag("Enemy");
+			GameObject[] enemies = GameObject.FindGameObjectsWithTag("Enemy");
 			// The wave ends once its quota has spawned and no Enemy-tagged object remains;
 			// NextWave turns spawnenable off at once so only one coroutine starts.
-			if(NumEenemy >= NumEnemyInWaveMax && tags.Length <= 0){
+			if(NumEenemy >= NumEnemyInWaveMax && enemies.Length <= 0){
 				StartCoroutine(NextWave());
 			}
 			
@@ -69,7 +69,7 @@ public class cWaveManager : MonoBehaviour {
 				timetemp = Time.time;
 			}
 			
-			int TotalEnemy = tags.Length;
+			int TotalEnemy = enemies.Length;
 			
 			if(spawnnow){
 				for(int i=0;i<spawner.Length;i++){

@@ -70,26 +70,25 @@ public class cWeaponLauncher : MonoBehaviour {
 		
 		if(Seeker){
 			if(GameObject.FindGameObjectsWithTag(targettag).Length > 0){
-				GameObject[] ss = GameObject.FindGameObjectsWithTag(targettag);
+				GameObject[] targets = GameObject.FindGameObjectsWithTag(targettag);
 				// Starts high so the nearest candidate within distanceLock wins.
 				float mindis = int.MaxValue;
-				for(int i=0;i<ss.Length;i++){
-					if(ss[i]){
-						Vector3 heading = ss[i].transform.position - transform.position;
-						Vector3 dist = heading.normalized;
+				for(int i=0;i<targets.Length;i++){
+					if(targets[i]){
+						Vector3 heading = targets[i].transform.position - transform.position;
 						// Dot of unit vectors is the cosine of the angle; 0.8 keeps targets within
 						// about 37 degrees of forward.
-						float direction = Vector3.Dot (dist, transform.forward);
+						float direction = Vector3.Dot (heading.normalized, transform.forward);
 						
 						if(direction >= aimdirection){
 							// A new target is only picked timetolock seconds after the last Unlock
 							// and while nothing is locked.
 							if(timetolockcount + timetolock < Time.time){
 								if(!locked){
-									float distance = Vector3.Distance(ss[i].transform.position,transform.position);
+									float distance = Vector3.Distance(targets[i].transform.position,transform.position);
 									if(distanceLock > distance && mindis> distance){
 										mindis = distance;
-										target = ss[i];
+										target = targets[i];
 									}
 								}
 							}
@@ -139,18 +138,17 @@ public class cWeaponLauncher : MonoBehaviour {
 				}
 		
 				if(GameObject.FindGameObjectsWithTag(targettag).Length > 0){
-					GameObject[] ss = GameObject.FindGameObjectsWithTag(targettag);
-					for(int i=0;i<ss.Length;i++){
-						if(ss[i]){
-							Vector3 heading = ss[i].transform.position - transform.position;
-							Vector3 dist = heading.normalized;
-							float direction = Vector3.Dot (dist, transform.forward);
+					GameObject[] targets = GameObject.FindGameObjectsWithTag(targettag);
+					for(int i=0;i<targets.Length;i++){
+						if(targets[i]){
+							Vector3 heading = targets[i].transform.position - transform.position;
+							float direction = Vector3.Dot (heading.normalized, transform.forward);
 						
 							if(direction >= aimdirection){
 					
-								float distance = Vector3.Distance(ss[i].transform.position,transform.position);
+								float distance = Vector3.Distance(targets[i].transform.position,transform.position);
 								if(distanceLock > distance){
-									DrawTargetLockon(targetlockontexture,ss[i].transform,true);
+									DrawTargetLockon(targetlockontexture,targets[i].transform,true);
 								}
 							}
 						}
